@@ -70,6 +70,7 @@ public class KAcRestaTests
             object parameters = new object[] { "1" }, ownerData = "owner";
             Assert.Equal("AS_GetRecords [\"CLIENTES\",5,1,\"SELECT\",[\"1\"],\"owner\"]", resta.AS_GetRecords("CLIENTES", 5, out recsOut, 1, "SELECT", ref parameters, ref ownerData));
             Assert.Equal(5, recsOut);
+            Assert.Equal("", parameters);
             Assert.Equal(DBNull.Value, resta.AS_ApplyUpdates("PEDIDOS", new byte[] { 1, 2 }, 0, out errorCount, ref ownerData));
             Assert.Equal(0, errorCount);
             Assert.Equal("AS_DataRequest [\"FACTURAS\",[\"x\",7]]", resta.AS_DataRequest("FACTURAS", new object[] { "x", 7 }));
