@@ -46,13 +46,13 @@ namespace KAcRestaServer
         // Logs the call, refuses it before login and answers the text of its arguments.
         string Call(string operation, params object[] arguments)
         {
-            string text = operation + " " + Text(arguments);
-            Console.WriteLine(operation + " (" + user + ") " + Text(arguments));
+            string received = Text(arguments);
+            Console.WriteLine(operation + " (" + user + ") " + received);
             if (operation != "ProgramLogin" && string.IsNullOrEmpty(user))
                 throw new FaultException("Sesión no iniciada, no se puede ejecutar " + operation);
             if (operation.StartsWith("AS_") && arguments.Length > 0 && !providers.Contains((string)arguments[0]))
                 providers.Add((string)arguments[0]);
-            return text;
+            return operation + " " + received;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
