@@ -183,12 +183,16 @@ public class KAcRestaTests
         int otherPort = FreePort();
         ServiceHost other = KAcRestaServer.Program.Open(otherPort);
         using (KAcResta resta = Connect(otherPort))
+        using (KAcResta login = Connect(otherPort))
         {
             object data;
             string error;
             resta.ProgramLogin(new object[] { "ana" }, out data, out error);
+            login.ProgramLogin(new object[] { "ana" }, out data, out error);
             other.Close();
             Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => resta.BuscarFechaServidor()).Message);
+            Assert.NotEqual(0, login.ProgramLogin(new object[] { "ana" }, out data, out error));
+            Assert.NotEmpty(error);
         }
     }
 

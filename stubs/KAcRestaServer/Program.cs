@@ -16,7 +16,7 @@ namespace KAcRestaServer
         public static ServiceHost Open(int port)
         {
             ServiceHost host = new ServiceHost(typeof(KAcRestaService));
-            host.AddServiceEndpoint(typeof(IKAcRestaWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/KAcRestaWCF");
+            host.AddServiceEndpoint(typeof(IKAcRestaWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/KAcRestaWCF");
             host.Open();
             Console.WriteLine("KAcRestaServer listening on " + host.Description.Endpoints[0].Address);
             return host;
