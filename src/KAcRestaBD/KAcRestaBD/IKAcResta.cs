@@ -7,7 +7,7 @@ namespace KAcRestaBD
 	[ComVisible(true), Guid("008F2217-C5C7-46A8-95BF-71E4B8DA497B")]
 	public interface IKAcResta
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -15,8 +15,8 @@ namespace KAcRestaBD
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         object g_data_in, g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         
         public KAcResta()
         {
@@ -24,19 +24,19 @@ namespace KAcRestaBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
                 throw new COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
-            this.com = new ServiceWrapper<IKAcRestaWCF>(valueA, valueB).Channel;
+            this.com = new ServiceWrapper<IKAcRestaWCF>(host, port).Channel;
         }
         #region IAppServer Members
 
