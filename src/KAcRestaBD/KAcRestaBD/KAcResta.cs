@@ -44,11 +44,11 @@ namespace KAcRestaBD
         {
             try
             {
-                object obj1 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj1 == null)
+                object objResult = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (objResult == null)
                     return DBNull.Value;
                 else
-                    return obj1;
+                    return objResult;
             }
             catch (FaultException fault)
             {
@@ -57,11 +57,11 @@ namespace KAcRestaBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object obj1 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj1 == null)
+                object objResult = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (objResult == null)
                     return DBNull.Value;
                 else
-                    return obj1;
+                    return objResult;
             }
             catch (TimeoutException e)
             {
