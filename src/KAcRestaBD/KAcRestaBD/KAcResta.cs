@@ -278,9 +278,8 @@ namespace KAcRestaBD
             try
             {
                 g_data_in = p_data_in;
-                object[] pData = (object[])p_data_in;
                 object[] pDataOut;
-                int retorno = this.com.ProgramLogin(pData, out pDataOut, out p_txtError);
+                int retorno = this.com.ProgramLogin((object[])p_data_in, out pDataOut, out p_txtError);
                 p_data_out = pDataOut;
                 return retorno;
             }
@@ -377,7 +376,6 @@ namespace KAcRestaBD
             try
             {
                 this.com.ActualizarSalidas(pStCodProg);
-                return;
             }
             catch (FaultException fault)
             {
@@ -401,9 +399,8 @@ namespace KAcRestaBD
         {
             try
             {
-                object[] pArrProgramaTmp = (object[])pArrPrograma;
                 object[] pDataOUTTmp;
-                this.com.BuscarPathProgramaArreglo(pArrProgramaTmp, pStParams, pStTipUsua, pStCodUsua, out pDataOUTTmp);
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUTTmp);
                 pDataOUT = pDataOUTTmp;
             }
             catch (FaultException fault)
@@ -428,9 +425,7 @@ namespace KAcRestaBD
         {
             try
             {
-                object[] pDataINTmp = (object[])pDataIN;
-               int retorno = this.com.GenerarRMT(pDataINTmp);
-               return retorno;
+                return this.com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException fault)
             {
@@ -454,8 +449,7 @@ namespace KAcRestaBD
         {
             try
             {
-                object[] pDataINTmp = (object[])pDataIN;
-                this.com.AsignaEmpresa(pDataINTmp);
+                this.com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException fault)
             {
@@ -479,9 +473,8 @@ namespace KAcRestaBD
         {
             try
             {
-                object[] pDataINTmp = (object[])pDataIN;
                 object[] pDataOUTTmp;
-                int retorno = this.com.EjecutarSQL(pDataINTmp, out pDataOUTTmp, out pStError);
+                int retorno = this.com.EjecutarSQL((object[])pDataIN, out pDataOUTTmp, out pStError);
                 pDataOUT = pDataOUTTmp;
                 return retorno;
             }
